@@ -124,8 +124,7 @@ namespace Scout.Studio.Mobile
                 webView.Settings.SetSupportMultipleWindows(false);
                 webView.Settings.AllowFileAccess = true;
                 // Downloads are handed to other installed apps rather than saved by the web view.
-                var scoutFileDownLoadListener = new ScoutDownLoadListener();
-                webView.SetDownloadListener(scoutFileDownLoadListener);
+                webView.SetDownloadListener(new ScoutDownLoadListener());
             }
         }
 
@@ -143,15 +142,14 @@ namespace Scout.Studio.Mobile
         {
             try
             {
-                var result = await Microsoft.Maui.ApplicationModel.Permissions.RequestAsync<PostNotifications>();
+                var result = await Permissions.RequestAsync<PostNotifications>();
                 if (result != PermissionStatus.Granted)
                 {
                     return null;
                 }
 
                 await CrossFirebaseCloudMessaging.Current.CheckIfValidAsync();
-                var token = await CrossFirebaseCloudMessaging.Current.GetTokenAsync();
-                return token;
+                return await CrossFirebaseCloudMessaging.Current.GetTokenAsync();
             }   
             catch (Exception exception)
             {
