@@ -50,9 +50,7 @@ namespace Scout.Studio.Mobile
             catch
             {
                 Console.WriteLine("OnResume crashed");
-                return;
             }
-
         }
 
         private async void OnLoginCheckTimerElapsed(object? sender, ElapsedEventArgs e)
@@ -93,13 +91,10 @@ namespace Scout.Studio.Mobile
                     {
                         _isLoggedInStateChanged = true;
                     }
-
-                    return;
                 }
                 catch (Exception exception)
                 {
                     Console.WriteLine("Error while GetFCM token " + exception.Message);
-                    return;
                 }
                 finally
                 {
