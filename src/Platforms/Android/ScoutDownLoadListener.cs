@@ -7,7 +7,7 @@ namespace Scout.Studio.Mobile.Platforms.Android;
 
 internal sealed class ScoutDownLoadListener : Java.Lang.Object, IDownloadListener
 {
-    public async void OnDownloadStart(string url, string userAgent, string contentDisposition, string mimetype, long contentLength)
+    public void OnDownloadStart(string url, string userAgent, string contentDisposition, string mimetype, long contentLength)
     {
         // With no foreground activity there is nothing to start the viewer from, so the download
         // is dropped.
