@@ -98,7 +98,7 @@ namespace Scout.Studio.Mobile
                 }
                 finally
                 {
-                    // Runs on every exit path, including the early returns, so later ticks can run
+                    // Runs on every exit path, including the early return, so later ticks can run
                     // again.
                     _isTimerTaskRunning = false;
                 }
